@@ -12,7 +12,7 @@ using System.IO;
 using Microsoft.Win32;
 using System.Threading;
 using System.Diagnostics;
-using Excel;
+using Excel = Microsoft.Office.Interop.Excel;
 
 namespace Vistas
 {
