@@ -191,6 +191,9 @@ namespace Vistas
                 if (log.IsErrorEnabled) log.Error("loadVistas", e);
                 return;
             }
+            // The first view is the one this load runs, so adding the first tab (which selects it)
+            // must not start a second run.
+            currentIndex = 0;
             while (dReader.Read())
             {
                 try
