@@ -254,7 +254,9 @@ class Sesion
 			if (dr.FieldCount == 0)
 			{
 				dr.Dispose();
-				done(r, 0x10, 0, Math.Max(dr.RecordsAffected, 0));
+				// As SQL Server does, only INSERT, UPDATE and DELETE give a row count.
+				bool dml = Regex.IsMatch(sql, @"^\s*(INSERT|UPDATE|DELETE)\b", RegexOptions.IgnoreCase);
+				done(r, dml ? 0x10 : 0, 0, dml ? dr.RecordsAffected : 0);
 				return;
 			}
 			bool hay = dr.Read();
