@@ -31,7 +31,7 @@ if [ "$modo" = start ]; then
 fi
 runner=${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe
 VISTAS_SQL_SERVER="localhost,$puerto" VISTAS_SQL_USER=$usuario VISTAS_SQL_PASSWORD=$password \
-  eval $pantalla mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -xml "$datos/resultado.xml" "${@:2}"
+  eval timeout 1200 $pantalla mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -xml "$datos/resultado.xml" "${@:2}"
 codigo=$?
 aprobadas=$(grep -o 'passed="[0-9]*"' "$datos/resultado.xml" | head -1 | tr -dc 0-9)
 fallidas=$(grep -o 'failed="[0-9]*"' "$datos/resultado.xml" | head -1 | tr -dc 0-9)

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 
 
@@ -14,7 +15,11 @@ namespace Vistas
 		}
 	}
 
-	public class CalendarCell : DataGridViewTextBoxCell
+	/// <summary>
+	/// Derives from DataGridViewCell, not DataGridViewTextBoxCell: Mono's text box cell puts its own
+	/// text box in place of the editing control, so this cell paints its text itself.
+	/// </summary>
+	public class CalendarCell : DataGridViewCell
 	{
 		public CalendarCell()
 		{
@@ -38,9 +43,30 @@ namespace Vistas
 			get { return typeof(DateTime); }
 		}
 
+		public override Type FormattedValueType
+		{
+			get { return typeof(string); }
+		}
+
 		public override object DefaultNewRowValue
 		{
 			get { return DateTime.Today; }
+		}
+
+		protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex,
+									  DataGridViewElementStates cellState, object value, object formattedValue, string errorText,
+									  DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle,
+									  DataGridViewPaintParts paintParts)
+		{
+			bool seleccionada = (cellState & DataGridViewElementStates.Selected) != 0;
+			using (Brush fondo = new SolidBrush(seleccionada ? cellStyle.SelectionBackColor : cellStyle.BackColor))
+			{
+				graphics.FillRectangle(fondo, cellBounds);
+			}
+			PaintBorder(graphics, clipBounds, cellBounds, cellStyle, advancedBorderStyle);
+			TextRenderer.DrawText(graphics, Convert.ToString(formattedValue), cellStyle.Font, cellBounds,
+								  seleccionada ? cellStyle.SelectionForeColor : cellStyle.ForeColor,
+								  TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
 		}
 	}
 

@@ -415,6 +415,7 @@ namespace Vistas
 			this.dgvVista.Columns.Add("Campo", "Campo");
 			this.dgvVista.Columns.Add("Tipo", "Tipo");
 			this.dgvVista.Columns.Add("Filtro", "Filtro");
+			this.dgvVista.Columns["Filtro"].AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
 			this.dgvVista.Location = new System.Drawing.Point(484, 25);
 			this.dgvVista.Name = "dgvVista";
 			this.dgvVista.ReadOnly = true;

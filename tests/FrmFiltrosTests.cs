@@ -42,6 +42,25 @@ public class FrmFiltrosTests
 	}
 
 	[Fact]
+	public void fecha_seEditaConCalendario()
+	{
+		Ui.Run(() =>
+		{
+			Type tipo = null;
+			Ui.Responde<frmFiltros>(f =>
+			{
+				DataGridView dgv = Ui.Control<DataGridView>(f, "dgvFiltros");
+				dgv.CurrentCell = dgv.Rows[0].Cells[1];
+				dgv.BeginEdit(true);
+				tipo = dgv.EditingControl == null ? null : dgv.EditingControl.GetType();
+				Ui.Click(f, "btnCancelar_Click");
+			});
+			frmFiltros.muestraDialogo("c", "T", "T.c = '20240203'", "DATETIME");
+			Assert.True(typeof(DateTimePicker).IsAssignableFrom(tipo));
+		});
+	}
+
+	[Fact]
 	public void quitarFiltroYLimpiarTodo()
 	{
 		Ui.Run(() =>

@@ -22,6 +22,7 @@ static class Ui
 	static readonly List<KeyValuePair<Type, Action<Form>>> respuestas = new List<KeyValuePair<Type, Action<Form>>>();
 	public static readonly List<string> mensajes = new List<string>();
 	public static DialogResult respuesta = DialogResult.OK;
+	static Exception errorRespuesta;
 
 	public static readonly string servidor = Environment.GetEnvironmentVariable("VISTAS_SQL_SERVER");
 	public static readonly string usuario = Environment.GetEnvironmentVariable("VISTAS_SQL_USER");
@@ -55,6 +56,8 @@ static class Ui
 			catch (Exception e) { error = ExceptionDispatchInfo.Capture(e is TargetInvocationException ? e.InnerException : e); }
 			finally
 			{
+				if (error == null && errorRespuesta != null) error = ExceptionDispatchInfo.Capture(errorRespuesta);
+				errorRespuesta = null;
 				foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) f.Dispose();
 				timer.Dispose();
 				respuestas.Clear();
@@ -89,7 +92,12 @@ static class Ui
 			if (i < 0) continue;
 			Action<Form> accion = respuestas[i].Value;
 			respuestas.RemoveAt(i);
-			f.BeginInvoke(new MethodInvoker(() => accion(f)));
+			f.BeginInvoke(new MethodInvoker(() =>
+			{
+				// A failing answer closes its form, so the dialog that waits for it ends too.
+				try { accion(f); }
+				catch (Exception e) { errorRespuesta = e; f.Close(); }
+			}));
 		}
 	}
 
