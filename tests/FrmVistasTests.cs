@@ -47,6 +47,16 @@ public class FrmVistasTests
 	}
 
 	[Fact]
+	public void test_abreConElServidorDeDesarrolloYTerminaEnElMensajeDeConexion()
+	{
+		Ui.Run(() =>
+		{
+			((IMain)new Main()).test();
+			Ui.Espera(() => Ui.mensajes.Any(m => m.StartsWith("Hubo un error al iniciar el módulo de vistas 'ctEmpresa Volumen' en servidor 'dbhost.example\\sqlexpress'")), "el mensaje de conexión");
+		});
+	}
+
+	[Fact]
 	public void pestañaYRefrescar_correnLaVistaYRechazanUnaSegundaCorrida()
 	{
 		Ui.Run(() =>
