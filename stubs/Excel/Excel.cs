@@ -200,7 +200,6 @@ namespace Microsoft.Office.Interop.Excel
 
 		public object NumberFormat
 		{
-			get { return hoja.formatoTexto.Contains(Worksheet.clave(fila1, columna1)) ? "@" : "General"; }
 			set
 			{
 				for (int f = fila1; f <= fila2; f++)
@@ -258,7 +257,6 @@ namespace Microsoft.Office.Interop.Excel
 
 		public object Bold
 		{
-			get { return null; }
 			set { rango.negrita(Convert.ToBoolean(value)); }
 		}
 	}
