@@ -189,7 +189,11 @@ namespace Microsoft.Office.Interop.Excel
 		public object this[object aFila, object aColumna]
 		{
 			get { return celda(aFila, aColumna); }
-			set { hoja.valores[Worksheet.clave(celda(aFila, aColumna).fila1, celda(aFila, aColumna).columna1)] = value; }
+			set
+			{
+				Range c = celda(aFila, aColumna);
+				hoja.valores[Worksheet.clave(c.fila1, c.columna1)] = value;
+			}
 		}
 
 		private Range celda(object aFila, object aColumna)
