@@ -258,9 +258,16 @@ namespace Vistas
 				if(frmVistas.log.IsErrorEnabled) frmVistas.log.Error("ejecutaQuery", ex);
 				return null;
 			}
-			cnn.cerrar();
-
-			return cnn.ejecutaQuery(aQuery);
+			// The connection goes back to its pool once the query has run; it is not handed out
+			// again until the returned reader is closed.
+			try
+			{
+				return cnn.ejecutaQuery(aQuery);
+			}
+			finally
+			{
+				cnn.cerrar();
+			}
 		}
 
 	}

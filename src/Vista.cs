@@ -53,32 +53,40 @@ namespace Vistas
 
 			string query = "INSERT INTO " + aTabla + "(nombre, sentenciaSQL) VALUES " +
 										"( '" + (nombre ?? "").Replace("'", "''") + "', '" + 
-										sentenciaSQL.Replace("'", "''") + "') ";
-			int res = s.executeNonQuery(query);
-				
-			// The id is read back only when the insert touched rows. It takes the largest id in
-			// the table, and a failed read leaves id unchanged.
-			if(res > 0)
+										sentenciaSQL.Replace("'", "''") + "'); " +
+										"SELECT CAST(SCOPE_IDENTITY() AS int)";
+			int res = -1;
+			System.Data.SqlClient.SqlDataReader r;
+			try
 			{
-				System.Data.SqlClient.SqlDataReader r = s.ejecutaQuery("SELECT max(id) FROM " + aTabla);
-				if(r != null)
+				r = s.ejecutaQuery(query);
+			}
+			catch(Exception ex)
+			{
+				if(frmVistas.log.IsErrorEnabled) frmVistas.log.Error("insert", ex);
+				return res;
+			}
+				
+			// The id is read back in the same batch as the insert, so a row that another session
+			// inserts meanwhile is never taken for this one. A failed read leaves id unchanged.
+			if(r != null)
+			{
+				try
 				{
-					try
+					if(r.Read())
 					{
-						if(r.Read())
+						try
 						{
-							try
-							{
-								id = r.GetInt32(0);
-							}
-							catch(Exception){}
+							id = r.GetInt32(0);
 						}
-					}
-					finally
-					{
-						r.Close();
+						catch(Exception){}
 					}
 				}
+				finally
+				{
+					r.Close();
+				}
+				res = r.RecordsAffected;
 			}
 			return res;
 		}

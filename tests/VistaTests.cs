@@ -1,4 +1,6 @@
 using System.Data.SqlClient;
+using System.Linq;
+using System.Threading;
 using Vistas;
 using Xunit;
 
@@ -32,6 +34,33 @@ public class VistaTests
 
 		Assert.Equal(1, v.delete(s, "nom10036"));
 		Assert.Equal(false, fila(s, v.id)[2]);
+	}
+
+	[Fact]
+	public void insert_aLaVezQueOtrasSesiones_tomaElIdDeSuFila()
+	{
+		Vista[] vistas = Enumerable.Range(0, 100).Select(i => new Vista("Paralela " + i, "SELECT " + i)).ToArray();
+		int[] resultados = new int[vistas.Length];
+		Barrier juntos = new Barrier(4);
+		Thread[] hilos = Enumerable.Range(0, 4).Select(h => new Thread(() =>
+		{
+			for (int i = h; i < vistas.Length; i += 4)
+			{
+				resultados[i] = vistas[i].insert(Ui.sesion("pruebas"), "nom10036");
+				// Every thread has its own connection open before the inserts race.
+				if (i == h) juntos.SignalAndWait();
+			}
+		})).ToArray();
+		foreach (Thread h in hilos) h.Start();
+		foreach (Thread h in hilos) h.Join();
+		Assert.All(resultados, r => Assert.Equal(1, r));
+
+		Sesion s = Ui.sesion("pruebas");
+		foreach (Vista v in vistas)
+		{
+			Assert.Equal(v.nombre, fila(s, v.id)[0]);
+			v.delete(s, "nom10036");
+		}
 	}
 
 	[Fact]

@@ -20,6 +20,9 @@ using Microsoft.Data.Sqlite;
 static class Program
 {
 	internal static string carpeta, usuario, password;
+	// One batch runs at a time: a waiting batch starts as soon as the one before ends, where SQLite
+	// would make a second writer sleep and retry.
+	internal static readonly object turno = new object();
 
 	static void Main(string[] args)
 	{
@@ -63,7 +66,8 @@ static class Program
 
 	/// <summary>
 	/// T-SQL to SQLite: "SELECT TOP (n) ..." gets "LIMIT n", IDENTITY(1,1) goes (an INTEGER
-	/// PRIMARY KEY numbers itself), and 'true'/'false' compared with a BIT column become 1/0.
+	/// PRIMARY KEY numbers itself), SCOPE_IDENTITY() is last_insert_rowid(), and 'true'/'false'
+	/// compared with a BIT column become 1/0.
 	/// </summary>
 	internal static string traduce(string sql, SqliteConnection cnn)
 	{
@@ -71,6 +75,7 @@ static class Program
 		if (top.Success)
 			sql = Regex.Replace(sql, @"\bSELECT\s+TOP\s*\(\s*\d+\s*\)", "SELECT", RegexOptions.IgnoreCase).TrimEnd(' ', ';', '\r', '\n') + " LIMIT " + top.Groups[1].Value;
 		sql = Regex.Replace(sql, @"\bIDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)", "", RegexOptions.IgnoreCase);
+		sql = Regex.Replace(sql, @"\bSCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()", RegexOptions.IgnoreCase);
 		return Regex.Replace(sql, @"([\w\.]+)(\s*(?:=|<>)\s*)'(true|false)'", m =>
 		{
 			string[] partes = m.Groups[1].Value.Split('.');
@@ -112,7 +117,7 @@ class Sesion
 				MemoryStream r = new MemoryStream();
 				if (tipo == 0x12) preLogin(r);
 				else if (tipo == 0x10) { if (!login(mensaje, r)) { envia(r); break; } }
-				else if (tipo == 0x01) lote(mensaje, r);
+				else if (tipo == 0x01) lock (Program.turno) lote(mensaje, r);
 				else if (tipo == 0x06) done(r, 0x20, 0, 0);
 				else { error(r, 50000, 16, "Tipo de mensaje TDS no soportado: " + tipo); done(r, 0x02, 0, 0); }
 				envia(r);
@@ -259,6 +264,8 @@ class Sesion
 				done(r, dml ? 0x10 : 0, 0, dml ? dr.RecordsAffected : 0);
 				return;
 			}
+			// INSERT, UPDATE or DELETE statements before the result set give their row count first.
+			if (dr.RecordsAffected > 0) done(r, 0x11, 0, dr.RecordsAffected);
 			bool hay = dr.Read();
 			string[] tipos = new string[dr.FieldCount];
 			MemoryStream meta = new MemoryStream();
