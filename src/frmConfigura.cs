@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Data.SqlClient;
 using System.Drawing;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 
@@ -90,7 +91,7 @@ namespace Vistas
 			int posWhere = aConsulta.IndexOf(" WHERE ");
 			string[] piezas = new string[0];
 			if (posWhere >= 0)
-				piezas = aConsulta.Substring(posWhere + 7).Split(new string[] { " AND " }, StringSplitOptions.None);
+				piezas = Regex.Split(aConsulta.Substring(posWhere + 7), " AND (?=(?:[^']*'[^']*')*[^']*$)");
 
 			foreach (string elemento in aConsulta.Substring(7, posFrom - 7).Split(','))
 			{

@@ -4,6 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
+using System.Text.RegularExpressions;
 
 namespace Vistas
 {
@@ -145,9 +146,10 @@ namespace Vistas
 
          string parte, condicion, valor;
 
-         // btnAceptar joins the pieces with " AND ", so splitting on "AND" gives back one
-         // condition per piece. The match is case-sensitive.
-         string[] filtros = aFiltro.Split(new string[] { "AND" }, StringSplitOptions.None);
+         // btnAceptar joins the pieces with " AND ", so splitting on the " AND " that stand outside
+         // the quoted values (an even number of quotes after them) gives back one condition per
+         // piece. The match is case-sensitive.
+         string[] filtros = Regex.Split(aFiltro, " AND (?=(?:[^']*'[^']*')*[^']*$)");
 
          foreach (string filtro in filtros)
          {
@@ -183,7 +185,7 @@ namespace Vistas
                         if (valor.EndsWith("%"))
                            valor = valor.Substring(0, valor.Length - 1);
 
-                        if (valor.EndsWith("%"))
+                        if (valor.StartsWith("%"))
                            valor = valor.Substring(1);
 
                         if (tipoDato.ToUpper() == "DATETIME")
@@ -261,8 +263,9 @@ namespace Vistas
          string condicion;
          foreach (DataGridViewRow fila in dgvFiltros.Rows)
          {
-            // Rows with either cell empty are skipped, including the grid's new-row line.
-            if (fila.Cells[0].Value != null && fila.Cells[1].Value != null)
+            // Rows with either cell empty are skipped, including the grid's new-row line. An
+            // untouched BIT check box is empty and means false.
+            if (fila.Cells[0].Value != null && (fila.Cells[1].Value != null || tipoDato.ToUpper() == "BIT"))
             {
                try
                {
@@ -275,7 +278,7 @@ namespace Vistas
                   }
                   else if (tipoDato.ToUpper() == "BIT")
                   {
-                     if ((bool)fila.Cells[1].Value)
+                     if (Convert.ToBoolean(fila.Cells[1].Value))
                         condicion = condicion.Replace("valor", "true");
                      else
                         condicion = condicion.Replace("valor", "false");

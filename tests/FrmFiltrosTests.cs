@@ -16,6 +16,7 @@ public class FrmFiltrosTests
 	[InlineData("BIT", "no es igual a", true, "T.c <> 'true'")]
 	[InlineData("DATETIME", "es menor que", "2024-02-03", "T.c < '20240203'")]
 	[InlineData("TEXT", "no comienza con", "O'B", "T.c not like 'O''B%'")]
+	[InlineData("TEXT", "comienza con", "SANDRA AND O'B", "T.c like 'SANDRA AND O''B%'")]
 	[InlineData("int", "es mayor que", "5", "T.c > '5'")]
 	public void aceptar_escribeLaPiezaYAlAbrirLaVuelveALeer(string tipo, string condicion, object valor, string pieza)
 	{
@@ -38,6 +39,21 @@ public class FrmFiltrosTests
 			});
 			Assert.False(frmFiltros.muestraDialogo("c", "T", pieza, tipo));
 			Assert.Equal(new[] { new[] { condicion, valor } }, leidas);
+		});
+	}
+
+	[Fact]
+	public void bitSinMarcar_esFalso()
+	{
+		Ui.Run(() =>
+		{
+			Ui.Responde<frmFiltros>(f =>
+			{
+				Ui.Control<DataGridView>(f, "dgvFiltros").Rows.Add("es igual a");
+				Ui.Click(f, "btnAceptar_Click");
+			});
+			Assert.True(frmFiltros.muestraDialogo("c", "T", "", "BIT"));
+			Assert.Equal("T.c = 'false'", frmConfigura.filtro);
 		});
 	}
 
