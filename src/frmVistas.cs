@@ -9,6 +9,7 @@ using System.Collections;
 using log4net;
 using System.Runtime.InteropServices;
 using System.IO;
+using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using System.Threading;
 using System.Diagnostics;
@@ -135,9 +136,9 @@ namespace Vistas
             string basePath;
             try
             {
-                // CreateSubKey under LocalMachine needs write access. Any failure, including a
-                // missing value, falls back to the fixed folder.
-                RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Computación en Acción, SA CV\LORLEREL I NÓMINAS");
+                // The key is opened read-only. Any failure, including a missing key or value,
+                // falls back to the fixed folder.
+                RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Computación en Acción, SA CV\LORLEREL I NÓMINAS");
                 basePath = key.GetValue("DirectorioBaseSQL").ToString();
             }
             catch (Exception e)
@@ -187,6 +188,7 @@ namespace Vistas
             }
             catch (Exception e)
             {
+                conn.cerrar();
                 MessageBox.Show("No se pudieron obtener las vistas de la base de datos '" + this.sesionEmpresa.bdd + "' en servidor '" + this.sesionEmpresa.servidor + "' \nError: " + e.Message, "Error");
                 if (log.IsErrorEnabled) log.Error("loadVistas", e);
                 return;
@@ -440,26 +442,29 @@ namespace Vistas
         {
             try
             {
-                // Only the uppercase word SELECT is matched, and every occurrence gets the same
-                // TOP, subqueries included. For example, with a limit of 500000, "SELECT a FROM t"
-                // becomes "SELECT TOP (500000)  a FROM t".
-                lSQL = lSQL.Replace("SELECT", "SELECT TOP (" + limiteRegistros.ToString() + ") ");
+                // Only the first uppercase word SELECT gets the TOP, after its DISTINCT if it has
+                // one, so subqueries stay whole. For example, with a limit of 500000, "SELECT a
+                // FROM t" becomes "SELECT TOP (500000)  a FROM t".
+                lSQL = new Regex("SELECT(\\s+DISTINCT)?").Replace(lSQL, "$0 TOP (" + limiteRegistros.ToString() + ") ", 1);
                 dReader.Close();
                 dReader = conexion.ejecutaQuery(lSQL);
             }
             catch
             {
                 // If the capped query fails on the current connection, it is retried once on a
-                // fresh connection from the pool. Only a failure of that second attempt reports an
-                // error and returns false.
+                // fresh connection from the pool, and the failed one goes back to the pool. Only a
+                // failure of that second attempt reports an error and returns false.
                 try
                 {
+                    Conexion anterior = conexion;
                     conexion = PoolConexiones.getConexion(connString);
+                    anterior.cerrar();
                     dReader.Close();
                     dReader = conexion.ejecutaQuery(lSQL);
                 }
                 catch (Exception e)
                 {
+                    conexion.cerrar();
                     getExceptEjecutaQuery(e, connString);
                     return false;
                 }
@@ -497,6 +502,7 @@ namespace Vistas
             }
             catch (Exception e)
             {
+                conexion.cerrar();
                 getExceptEjecutaQuery(e, connString);
                 return;
             }

@@ -83,6 +83,9 @@ public class FrmVistasTests
 		s.executeNonQuery("INSERT INTO capado (id, dato) VALUES (1, '[1]'), (2, '[2]'), (3, 'no es json')");
 		Vista v = new Vista("Capada", "SELECT capado.id, json(capado.dato) FROM capado");
 		v.insert(s, "nom10036");
+		// The TOP goes only to the outer SELECT, after its DISTINCT.
+		Vista distinta = new Vista("Capada distinta", "SELECT DISTINCT capado.id, json(capado.dato) FROM capado WHERE capado.id IN (SELECT capado.id FROM capado)");
+		distinta.insert(s, "nom10036");
 		string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 		Directory.CreateDirectory(dir);
 		File.WriteAllText(Path.Combine(dir, "Vistas.txt"), "2\n");
@@ -93,19 +96,23 @@ public class FrmVistasTests
 			Ui.Run(() =>
 			{
 				frmVistas frm = Ui.abreModulo(Ui.sesion("pruebas"), Ui.sesion("relaciones"));
-				Ui.mensajes.Clear();
-				Ui.Control<TabControl>(frm, "tabVistas").SelectedIndex = Array.IndexOf(pestañas(frm), "Capada");
-				Ui.esperaVista(frm);
+				foreach (string nombre in new[] { "Capada", "Capada distinta" })
+				{
+					Ui.mensajes.Clear();
+					Ui.Control<TabControl>(frm, "tabVistas").SelectedIndex = Array.IndexOf(pestañas(frm), nombre);
+					Ui.esperaVista(frm);
 
-				Assert.Equal(2, frm.dSet.Tables[0].Rows.Count);
-				Assert.Equal("2 registros", registros(frm));
-				Assert.Contains(Ui.mensajes, m => m.StartsWith("Se muestran sólo los primeros 2 registros de la vista."));
+					Assert.Equal(2, frm.dSet.Tables[0].Rows.Count);
+					Assert.Equal("2 registros", registros(frm));
+					Assert.Contains(Ui.mensajes, m => m.StartsWith("Se muestran sólo los primeros 2 registros de la vista."));
+				}
 			});
 		}
 		finally
 		{
 			llave.DeleteValue("DirectorioBaseSQL");
 			v.delete(s, "nom10036");
+			distinta.delete(s, "nom10036");
 		}
 	}
 

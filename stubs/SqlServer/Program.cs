@@ -65,15 +65,17 @@ static class Program
 	}
 
 	/// <summary>
-	/// T-SQL to SQLite: "SELECT TOP (n) ..." gets "LIMIT n", IDENTITY(1,1) goes (an INTEGER
-	/// PRIMARY KEY numbers itself), SCOPE_IDENTITY() is last_insert_rowid(), and 'true'/'false'
-	/// compared with a BIT column become 1/0.
+	/// T-SQL to SQLite: "SELECT [DISTINCT] TOP (n) ..." gets "LIMIT n" (a TOP before DISTINCT is
+	/// left, and fails, as in SQL Server), IDENTITY(1,1) goes (an INTEGER PRIMARY KEY numbers
+	/// itself), SCOPE_IDENTITY() is last_insert_rowid(), and 'true'/'false' compared with a BIT
+	/// column become 1/0.
 	/// </summary>
 	internal static string traduce(string sql, SqliteConnection cnn)
 	{
-		Match top = Regex.Match(sql, @"\bSELECT\s+TOP\s*\(\s*(\d+)\s*\)", RegexOptions.IgnoreCase);
+		const string TOP = @"\bSELECT(\s+DISTINCT)?\s+TOP\s*\(\s*(\d+)\s*\)(?!\s*DISTINCT\b)";
+		Match top = Regex.Match(sql, TOP, RegexOptions.IgnoreCase);
 		if (top.Success)
-			sql = Regex.Replace(sql, @"\bSELECT\s+TOP\s*\(\s*\d+\s*\)", "SELECT", RegexOptions.IgnoreCase).TrimEnd(' ', ';', '\r', '\n') + " LIMIT " + top.Groups[1].Value;
+			sql = Regex.Replace(sql, TOP, "SELECT$1", RegexOptions.IgnoreCase).TrimEnd(' ', ';', '\r', '\n') + " LIMIT " + top.Groups[2].Value;
 		sql = Regex.Replace(sql, @"\bIDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)", "", RegexOptions.IgnoreCase);
 		sql = Regex.Replace(sql, @"\bSCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()", RegexOptions.IgnoreCase);
 		return Regex.Replace(sql, @"([\w\.]+)(\s*(?:=|<>)\s*)'(true|false)'", m =>
