@@ -136,9 +136,9 @@ namespace Vistas
             string basePath;
             try
             {
-                // The key is opened read-only. Any failure, including a missing key or value,
-                // falls back to the fixed folder.
-                RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Computación en Acción, SA CV\LORLEREL I NÓMINAS");
+                // CreateSubKey under LocalMachine needs write access. Any failure, including a
+                // missing value, falls back to the fixed folder.
+                RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Computación en Acción, SA CV\LORLEREL I NÓMINAS");
                 basePath = key.GetValue("DirectorioBaseSQL").ToString();
             }
             catch (Exception e)
