@@ -91,7 +91,7 @@ namespace Vistas
 			int posWhere = aConsulta.IndexOf(" WHERE ");
 			string[] piezas = new string[0];
 			if (posWhere >= 0)
-				piezas = Regex.Split(aConsulta.Substring(posWhere + 7), " AND (?=(?:[^']*'[^']*')*[^']*$)");
+				piezas = Regex.Split(aConsulta.Substring(posWhere + 7), frmFiltros.SEPARADOR);
 
 			foreach (string elemento in aConsulta.Substring(7, posFrom - 7).Split(','))
 			{

@@ -35,6 +35,12 @@ namespace Vistas
       private string tabla;
       private string tipoDato = "";
 
+      /// <summary>
+      /// The " AND " that joins two conditions, not one inside a quoted value (an even number of
+      /// quotes follows it).
+      /// </summary>
+      internal const string SEPARADOR = " AND (?=(?:[^']*'[^']*')*[^']*$)";
+
       private const int COL_CONDICION = 0;
       private const int COL_VALOR = 1;
       private IContainer components = null;
@@ -146,10 +152,9 @@ namespace Vistas
 
          string parte, condicion, valor;
 
-         // btnAceptar joins the pieces with " AND ", so splitting on the " AND " that stand outside
-         // the quoted values (an even number of quotes after them) gives back one condition per
-         // piece. The match is case-sensitive.
-         string[] filtros = Regex.Split(aFiltro, " AND (?=(?:[^']*'[^']*')*[^']*$)");
+         // btnAceptar joins the pieces with " AND ", so splitting on SEPARADOR gives back one
+         // condition per piece. The match is case-sensitive.
+         string[] filtros = Regex.Split(aFiltro, SEPARADOR);
 
          foreach (string filtro in filtros)
          {
