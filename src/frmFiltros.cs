@@ -30,7 +30,7 @@ namespace Vistas
       private DataGridView dgvFiltros;
       private ContextMenuStrip cmsFiltros;
       private ToolStripMenuItem quitarFiltroToolStripMenuItem;
-      private ToolStripMenuItem limpiarTodoToolStripMenuItem2;
+      private ToolStripMenuItem limpiarTodoToolStripMenuItem;
       private ToolStripSeparator toolStripSeparator1;
       private string tabla;
       private string tipoDato = "";
@@ -388,7 +388,7 @@ namespace Vistas
       }
         
 
-      private void limpiarTodoToolStripMenuItem2_Click(object sender, EventArgs e)
+      private void limpiarTodoToolStripMenuItem_Click(object sender, EventArgs e)
       {
          try
          {
@@ -429,7 +429,7 @@ namespace Vistas
             this.cmsFiltros = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.quitarFiltroToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            this.limpiarTodoToolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.limpiarTodoToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             ((System.ComponentModel.ISupportInitialize)(this.dgvFiltros)).BeginInit();
             this.cmsFiltros.SuspendLayout();
             this.SuspendLayout();
@@ -493,7 +493,7 @@ namespace Vistas
             this.cmsFiltros.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.quitarFiltroToolStripMenuItem,
             this.toolStripSeparator1,
-            this.limpiarTodoToolStripMenuItem2});
+            this.limpiarTodoToolStripMenuItem});
             this.cmsFiltros.Name = "cmsFiltros";
             this.cmsFiltros.Size = new System.Drawing.Size(149, 54);
             // 
@@ -509,12 +509,12 @@ namespace Vistas
             this.toolStripSeparator1.Name = "toolStripSeparator1";
             this.toolStripSeparator1.Size = new System.Drawing.Size(145, 6);
             // 
-            // limpiarTodoToolStripMenuItem2
+            // limpiarTodoToolStripMenuItem
             // 
-            this.limpiarTodoToolStripMenuItem2.Name = "limpiarTodoToolStripMenuItem2";
-            this.limpiarTodoToolStripMenuItem2.Size = new System.Drawing.Size(148, 22);
-            this.limpiarTodoToolStripMenuItem2.Text = "Limpiar todo";
-            this.limpiarTodoToolStripMenuItem2.Click += new System.EventHandler(this.limpiarTodoToolStripMenuItem2_Click);
+            this.limpiarTodoToolStripMenuItem.Name = "limpiarTodoToolStripMenuItem";
+            this.limpiarTodoToolStripMenuItem.Size = new System.Drawing.Size(148, 22);
+            this.limpiarTodoToolStripMenuItem.Text = "Limpiar todo";
+            this.limpiarTodoToolStripMenuItem.Click += new System.EventHandler(this.limpiarTodoToolStripMenuItem_Click);
             // 
             // frmFiltros
             // 

@@ -44,7 +44,7 @@ namespace Vistas
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.MenuStrip menuStrip1;
         private System.Windows.Forms.ToolStripMenuItem vistasToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem ayudaToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem herramientasToolStripMenuItem;
         private System.Windows.Forms.ToolStrip toolStrip1;
         private System.Windows.Forms.TabControl tabVistas;
         private System.Windows.Forms.TabPage tabPage1;
@@ -77,7 +77,7 @@ namespace Vistas
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
         private System.Windows.Forms.ToolStripMenuItem eliminarVistaToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
-        private System.Windows.Forms.ToolStripMenuItem cerrarStripMenuItem2;
+        private System.Windows.Forms.ToolStripMenuItem cerrarToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem exportarAExcelToolStripMenuItem;
         private System.Windows.Forms.ToolStripButton btnConfigurar;
         private System.Windows.Forms.ToolStripButton btnRefrescar;
@@ -154,7 +154,7 @@ namespace Vistas
         /// <summary>
         /// Aquí se cargan las vistas de la base de datos
         /// </summary>
-        private void frmMain_Shown(object sender, EventArgs e)
+        private void frmVistas_Shown(object sender, EventArgs e)
         {
             this.tabVistas.TabPages.Clear();
             this.enableControls(false);
@@ -397,7 +397,7 @@ namespace Vistas
             ejecutaQuery(sentenciaSQL);
         }
 
-        private void getExceptEjecutaQuery(Exception e, string connString)
+        private void muestraErrorEjecutaQuery(Exception e, string connString)
         {
             this.dgvVista.BeginInvoke(new MethodInvoker(() =>
             {
@@ -465,7 +465,7 @@ namespace Vistas
                 catch (Exception e)
                 {
                     conexion.cerrar();
-                    getExceptEjecutaQuery(e, connString);
+                    muestraErrorEjecutaQuery(e, connString);
                     return false;
                 }
             }
@@ -479,7 +479,7 @@ namespace Vistas
             }
             catch (Exception e)
             {
-                getExceptEjecutaQuery(e, connString);
+                muestraErrorEjecutaQuery(e, connString);
                 dReader.Close();
                 return false;
             }
@@ -503,7 +503,7 @@ namespace Vistas
             catch (Exception e)
             {
                 conexion.cerrar();
-                getExceptEjecutaQuery(e, connString);
+                muestraErrorEjecutaQuery(e, connString);
                 return;
             }
             dSet = new DataSet();
@@ -553,7 +553,7 @@ namespace Vistas
                 }
                 catch (Exception e)
                 {
-                    getExceptEjecutaQuery(e, connString);
+                    muestraErrorEjecutaQuery(e, connString);
                     return;
                 }
             }
@@ -639,9 +639,9 @@ namespace Vistas
 
         private void bkwProgress_DoWork(object sender, DoWorkEventArgs e)
         {
-            function();
+            muestraCargandoVistas();
         }
-        private void function()
+        private void muestraCargandoVistas()
         {
             this.pnlCargandoVistas.BeginInvoke(new MethodInvoker(() =>
             {
@@ -735,7 +735,7 @@ namespace Vistas
             }));
         }
 
-        private void frmMain_FormClosed(object sender, FormClosedEventArgs e)
+        private void frmVistas_FormClosed(object sender, FormClosedEventArgs e)
         {
             try
             {
@@ -903,7 +903,7 @@ namespace Vistas
             }
         }
 
-        private void btnCerrarExcel()
+        private void cerrarExcel()
         {
             Process[] pro = Process.GetProcessesByName("EXCEL");
             if (pro.Length > 0)
@@ -936,7 +936,7 @@ namespace Vistas
         {
             // Only the toolbar button runs the Excel cleanup first. The menu item exports
             // directly.
-            btnCerrarExcel();
+            cerrarExcel();
             exportarExcel();
         }
 
@@ -950,7 +950,7 @@ namespace Vistas
             eliminarVista();
         }
 
-        private void cerrarStripMenuItem2_Click(object sender, EventArgs e)
+        private void cerrarToolStripMenuItem_Click(object sender, EventArgs e)
         {
             this.Close();
         }
@@ -1116,8 +1116,8 @@ namespace Vistas
             this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
             this.eliminarVistaToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator4 = new System.Windows.Forms.ToolStripSeparator();
-            this.cerrarStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
-            this.ayudaToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.cerrarToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.herramientasToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exportarAExcelToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exportarATXTToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
@@ -1172,7 +1172,7 @@ namespace Vistas
             // 
             this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.vistasToolStripMenuItem,
-            this.ayudaToolStripMenuItem});
+            this.herramientasToolStripMenuItem});
             this.menuStrip1.Location = new System.Drawing.Point(0, 0);
             this.menuStrip1.Name = "menuStrip1";
             this.menuStrip1.Padding = new System.Windows.Forms.Padding(8, 2, 0, 2);
@@ -1190,7 +1190,7 @@ namespace Vistas
             this.toolStripSeparator3,
             this.eliminarVistaToolStripMenuItem,
             this.toolStripSeparator4,
-            this.cerrarStripMenuItem2});
+            this.cerrarToolStripMenuItem});
             this.vistasToolStripMenuItem.Name = "vistasToolStripMenuItem";
             this.vistasToolStripMenuItem.Size = new System.Drawing.Size(49, 20);
             this.vistasToolStripMenuItem.Text = "Vistas";
@@ -1227,21 +1227,21 @@ namespace Vistas
             this.toolStripSeparator4.Name = "toolStripSeparator4";
             this.toolStripSeparator4.Size = new System.Drawing.Size(175, 6);
             // 
-            // cerrarStripMenuItem2
+            // cerrarToolStripMenuItem
             // 
-            this.cerrarStripMenuItem2.Name = "cerrarStripMenuItem2";
-            this.cerrarStripMenuItem2.Size = new System.Drawing.Size(178, 22);
-            this.cerrarStripMenuItem2.Text = "Cerrar";
-            this.cerrarStripMenuItem2.Click += new System.EventHandler(this.cerrarStripMenuItem2_Click);
+            this.cerrarToolStripMenuItem.Name = "cerrarToolStripMenuItem";
+            this.cerrarToolStripMenuItem.Size = new System.Drawing.Size(178, 22);
+            this.cerrarToolStripMenuItem.Text = "Cerrar";
+            this.cerrarToolStripMenuItem.Click += new System.EventHandler(this.cerrarToolStripMenuItem_Click);
             // 
-            // ayudaToolStripMenuItem
+            // herramientasToolStripMenuItem
             // 
-            this.ayudaToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.herramientasToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.exportarAExcelToolStripMenuItem,
             this.exportarATXTToolStripMenuItem});
-            this.ayudaToolStripMenuItem.Name = "ayudaToolStripMenuItem";
-            this.ayudaToolStripMenuItem.Size = new System.Drawing.Size(90, 20);
-            this.ayudaToolStripMenuItem.Text = "Herramientas";
+            this.herramientasToolStripMenuItem.Name = "herramientasToolStripMenuItem";
+            this.herramientasToolStripMenuItem.Size = new System.Drawing.Size(90, 20);
+            this.herramientasToolStripMenuItem.Text = "Herramientas";
             // 
             // exportarAExcelToolStripMenuItem
             // 
@@ -1629,8 +1629,8 @@ namespace Vistas
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Módulo de Vistas";
             this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
-            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.frmMain_FormClosed);
-            this.Shown += new System.EventHandler(this.frmMain_Shown);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.frmVistas_FormClosed);
+            this.Shown += new System.EventHandler(this.frmVistas_Shown);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmVistas_KeyDown);
             this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.frmVistas_KeyPress);
             this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.frmVistas_KeyUp);

@@ -94,7 +94,7 @@ public class FrmFiltrosTests
 
 			Ui.Responde<frmFiltros>(f =>
 			{
-				Ui.Click(f, "limpiarTodoToolStripMenuItem2_Click");
+				Ui.Click(f, "limpiarTodoToolStripMenuItem_Click");
 				Ui.Click(f, "btnAceptar_Click");
 			});
 			Assert.True(frmFiltros.muestraDialogo("c", "T", "T.c = '1'", "int"));
