@@ -142,7 +142,7 @@ namespace Vistas
 			finally
 			{
 				// Mata procesos zombies de Excel de versiones anteriores a 11
-				if(excelApp.Version.StartsWith("9.") || excelApp.Version.ToString().StartsWith("10."))
+				if(excelApp.Version.StartsWith("9.") || excelApp.Version.StartsWith("10."))
 				{
 					try
 					{

@@ -324,8 +324,7 @@ namespace Vistas
 
       private void frmFiltros_KeyPress(object sender, KeyPressEventArgs e)
       {
-         // Character 27 is Escape.
-         if (e.KeyChar == (char)27)
+         if (e.KeyChar == (char)Keys.Escape)
          {
             this.Close();
          }
@@ -333,7 +332,7 @@ namespace Vistas
 
       private void dgvFiltros_KeyPress(object sender, KeyPressEventArgs e)
       {
-         if (e.KeyChar == (char)27)
+         if (e.KeyChar == (char)Keys.Escape)
          {
             this.Close();
          }
@@ -351,7 +350,7 @@ namespace Vistas
          {
             // Several selected cells can share a row, so each row index is kept only once.
             if (!indices.Contains(dgvFiltros.SelectedCells[i].RowIndex))
-               indices.Add((int)dgvFiltros.SelectedCells[i].RowIndex);
+               indices.Add(dgvFiltros.SelectedCells[i].RowIndex);
          }
 
          // borra de abajo hacia arriba para no tener problemas con los indices

@@ -93,8 +93,8 @@ namespace Vistas
 
 		private void txtNombreVista_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			// Enter (char 13) goes through the same empty-name check as the Aceptar button.
-			if (e.KeyChar == 13)
+			// Enter goes through the same empty-name check as the Aceptar button.
+			if (e.KeyChar == (char)Keys.Enter)
 				btnAceptar_Click(this, null);
 		}
 

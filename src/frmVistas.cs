@@ -911,7 +911,7 @@ namespace Vistas
                 // Runs only while an EXCEL process exists. On versions 9.x and 10.x the user is
                 // told to close Excel and no further cleanup happens after quitting.
                 Excel.ApplicationClass excel = new Excel.ApplicationClass();
-                if (excel.Version.ToString().StartsWith("9.") || excel.Version.ToString().StartsWith("10."))
+                if (excel.Version.StartsWith("9.") || excel.Version.StartsWith("10."))
                 {
                     MessageBox.Show("No fue posible enviar la información a EXCEL. Para poder enviar información desde LORLERELi Nóminas a su versión de EXCEL, es necesario cerrar todos los programas EXCEL que estén abiertos.", "Información", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     excel.Workbooks.Close();
@@ -1089,8 +1089,7 @@ namespace Vistas
         }
         private void frmVistas_KeyUp(object sender, KeyEventArgs e)
         {
-            // 112 is the virtual-key code of F1.
-            if (e.KeyValue == 112)
+            if (e.KeyCode == Keys.F1)
             {
                 MessageBox.Show("Regístrate en nuestro portal soporte.example y consulta información del producto en el menú CAPACITACIÓN/MANUALES DE CAPACITACIÓN.", "Información", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
