@@ -114,8 +114,6 @@ namespace Vistas
 			if(frmVistas.log.IsDebugEnabled)
 				frmVistas.log.Debug("Iniciando sesion en " + aServidor + "\\" + aNombreBD + " con usuario '" + 
 									aNombreUsuario + "'");
-			if(aNombreBD == "") return;
-			if(aServidor == "") return;
 
 			gBdd = aNombreBD;
 			gServidor = aServidor;
@@ -145,9 +143,6 @@ namespace Vistas
 			if(aNombreBD == null || aServidor == null) return;
 			if(aNombreBD == "" || aServidor == "") return;
 
-			if(aNombreBD == "") return;
-			if(aServidor == "") return;
-
 			if(frmVistas.log.IsDebugEnabled)
 				frmVistas.log.Debug("Iniciando sesion en " + aServidor + "\\" + aNombreBD + " con usuario '" + 
 									aUsuario + "'");
@@ -157,12 +152,7 @@ namespace Vistas
 			string str = "";
 			// Same rules as setEmpresaServidorUsuario, but the server comes before the user in the
 			// argument order.
-			if(aUsuario == null)
-			{
-				str = "database= " + aNombreBD + ";" + "server = " + aServidor + ";" + 
-					"Integrated Security= True";
-			}
-			else if(aUsuario == "")
+			if(aUsuario == null || aUsuario == "")
 			{
 				str = "database= " + aNombreBD + ";" + "server = " + aServidor + ";" + 
 					"Integrated Security= True";
