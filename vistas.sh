@@ -8,7 +8,9 @@ set -u
 cd "$(dirname "$0")"
 modo=${1:-test}
 export MONO_IOMAP=all
-for p in stubs/SqlServer example tests; do
+proyectos="stubs/SqlServer example tests"
+[ "$modo" = start ] && proyectos="stubs/SqlServer example"
+for p in $proyectos; do
   dotnet build "$p" -nologo -v q -clp:ErrorsOnly || exit 1
 done
 datos=$(mktemp -d)
